@@ -1,4 +1,3 @@
-using Library.Hardware.Spd;
 using ManagedNvApi;
 using System;
 using System.Collections.Generic;
