@@ -21,9 +21,8 @@ namespace MyNetLibrary.View.CustomControl
         {
             if (this.OnHierarchyMouseUp != null)
             {
-                // The tree itself is passed as sender, so handlers do not receive the originating
-                // item.
-                this.OnHierarchyMouseUp(this, e);
+                // The originating item is passed on as sender.
+                this.OnHierarchyMouseUp(sender, e);
             }
         }
 

@@ -35,7 +35,7 @@ namespace MyNetLibrary.View.CustomControl
         #region Dependency Properties
 
         public static readonly DependencyProperty ItemDisplayMemberPathProperty = DependencyProperty.Register("ItemDisplayMemberPath",
-            typeof(string), typeof(KeyboardZoneComboBoxItem), new PropertyMetadata(OnItemDisplayMemberPathValueChanged));
+            typeof(string), typeof(KeyboardZoneComboBox), new PropertyMetadata(OnItemDisplayMemberPathValueChanged));
 
         /// <summary>
         /// Gets or sets the ItemDisplayMemberPath property. This dependency property
