@@ -122,7 +122,9 @@ namespace MyNetLibrary.View.UserControls
         private void ColorHex_TextChanged(object sender, TextChangedEventArgs e)
         {
             uint temp = 0;
-            if (uint.TryParse(this.ColorHex.Text, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out temp))
+            // Skipped while OnSelectedChanged writes the box.
+            if (!this._updating &&
+                uint.TryParse(this.ColorHex.Text, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out temp))
             {
                 // Splits a 24-bit value from low byte to high, e.g. "FF8000" gives r = 255, g =
                 // 128, b = 0.
@@ -132,9 +134,14 @@ namespace MyNetLibrary.View.UserControls
                 temp >>= 8;
                 byte r = (byte)(temp % 256);
 
+                // _updating keeps the half-updated boxes from rebuilding Selected and keeps
+                // OnSelectedChanged from rewriting the hex box while it is typed in.
+                this._updating = true;
                 this.Red.Text = r.ToString();
                 this.Green.Text = g.ToString();
                 this.Blue.Text = b.ToString();
+                this.Selected = new SolidColorBrush(Color.FromRgb(r, g, b));
+                this._updating = false;
             }
         }
 
