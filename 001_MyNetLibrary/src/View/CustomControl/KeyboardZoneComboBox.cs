@@ -170,8 +170,8 @@ namespace MyNetLibrary.View.CustomControl
         protected override bool IsItemItsOwnContainerOverride(object item)
         {
             // Items that are already KeyboardZoneComboBoxItem are used as their own containers.
-            // They do not pass through GetContainerForItemOverride, so the check handlers are not
-            // attached to them there.
+            // They do not pass through GetContainerForItemOverride, so the check handlers are
+            // attached to them in PrepareContainerForItemOverride.
             return (item is KeyboardZoneComboBoxItem);
         }
 
@@ -203,6 +203,12 @@ namespace MyNetLibrary.View.CustomControl
             KeyboardZoneComboBoxItem keyboardZoneComboBoxItem = element as KeyboardZoneComboBoxItem;
             if (keyboardZoneComboBoxItem != null)
             {
+                if (keyboardZoneComboBoxItem == item)
+                {
+                    keyboardZoneComboBoxItem.Checked += Item_Checked;
+                    keyboardZoneComboBoxItem.UnChecked += Item_UnChecked;
+                }
+
                 if (item != null)
                 {
                     if (this.CanShowSeparatorVisibility != null)
@@ -287,7 +293,8 @@ namespace MyNetLibrary.View.CustomControl
             KeyboardZoneComboBoxItem keyboardZoneComboBoxItem = element as KeyboardZoneComboBoxItem;
             if (keyboardZoneComboBoxItem != null)
             {
-                // Detaches the handlers attached in GetContainerForItemOverride, so a cleared
+                // Detaches the handlers attached in GetContainerForItemOverride or, for an item
+                // that is its own container, in PrepareContainerForItemOverride, so a cleared
                 // container no longer changes checkedSet.
                 keyboardZoneComboBoxItem.Checked -= Item_Checked;
                 keyboardZoneComboBoxItem.UnChecked -= Item_UnChecked;
