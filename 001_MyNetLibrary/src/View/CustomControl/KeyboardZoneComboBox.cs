@@ -170,8 +170,7 @@ namespace MyNetLibrary.View.CustomControl
         protected override bool IsItemItsOwnContainerOverride(object item)
         {
             // Items that are already KeyboardZoneComboBoxItem are used as their own containers.
-            // They do not pass through GetContainerForItemOverride, so the check handlers are
-            // attached to them in PrepareContainerForItemOverride.
+            // They do not pass through GetContainerForItemOverride.
             return (item is KeyboardZoneComboBoxItem);
         }
 
@@ -184,9 +183,6 @@ namespace MyNetLibrary.View.CustomControl
             // New containers take the current ItemDisplayMemberPath, covering containers created
             // after that property changed.
             KeyboardZoneComboBoxItem comboBoxItem = new KeyboardZoneComboBoxItem() { DisplayMemberPath = ItemDisplayMemberPath };
-
-            comboBoxItem.Checked += Item_Checked;
-            comboBoxItem.UnChecked += Item_UnChecked;
 
             return comboBoxItem;
         }
@@ -203,11 +199,10 @@ namespace MyNetLibrary.View.CustomControl
             KeyboardZoneComboBoxItem keyboardZoneComboBoxItem = element as KeyboardZoneComboBoxItem;
             if (keyboardZoneComboBoxItem != null)
             {
-                if (keyboardZoneComboBoxItem == item)
-                {
-                    keyboardZoneComboBoxItem.Checked += Item_Checked;
-                    keyboardZoneComboBoxItem.UnChecked += Item_UnChecked;
-                }
+                // Attached here rather than in GetContainerForItemOverride, so that items that are
+                // their own containers get them too. ClearContainerForItemOverride detaches them.
+                keyboardZoneComboBoxItem.Checked += Item_Checked;
+                keyboardZoneComboBoxItem.UnChecked += Item_UnChecked;
 
                 if (item != null)
                 {
@@ -293,8 +288,7 @@ namespace MyNetLibrary.View.CustomControl
             KeyboardZoneComboBoxItem keyboardZoneComboBoxItem = element as KeyboardZoneComboBoxItem;
             if (keyboardZoneComboBoxItem != null)
             {
-                // Detaches the handlers attached in GetContainerForItemOverride or, for an item
-                // that is its own container, in PrepareContainerForItemOverride, so a cleared
+                // Detaches the handlers attached in PrepareContainerForItemOverride, so a cleared
                 // container no longer changes checkedSet.
                 keyboardZoneComboBoxItem.Checked -= Item_Checked;
                 keyboardZoneComboBoxItem.UnChecked -= Item_UnChecked;
