@@ -408,7 +408,7 @@ namespace Library.Model.ResizableBar
         private bool CheckCSM()
         {
             bool result = false;
-            byte str = 0x00;
+            byte value = 0x00;
             // Any exception from the hardware calls is swallowed, so a failed access reports the
             // legacy boot mode as inactive rather than stopping construction.
             try
@@ -416,14 +416,14 @@ namespace Library.Model.ResizableBar
                 // The signature is compared with 0xAA55 twice, with a two-byte write and a 10 ms
                 // pause in between. IsCSM is set only if the signature is still 0xAA55 after that
                 // write. A mismatch on either read leaves the result false.
-                if (Hardware.R0.A1(_vbiosAddress, out str, 1, 2) == 0xAA55)
+                if (Hardware.R0.A1(_vbiosAddress, out value, 1, 2) == 0xAA55)
                 {
                     byte[] buffer = new byte[2];
                     Hardware.R0.A2(_vbiosAddress, ref buffer[0], 1, 2);
                     // The pause gives the write time to take effect before the signature is read
                     // again.
                     System.Threading.Thread.Sleep(10);
-                    if (Hardware.R0.A1(_vbiosAddress, out str, 1, 2) == 0xAA55)
+                    if (Hardware.R0.A1(_vbiosAddress, out value, 1, 2) == 0xAA55)
                     {
                         result = true;
                     }
@@ -462,7 +462,7 @@ namespace Library.Model.ResizableBar
             {
                 if (key.SSID == ssid)
                 {
-                    result.Add(key.Catetory);
+                    result.Add(key.Category);
                 }
             }
 
@@ -506,17 +506,17 @@ namespace Library.Model.ResizableBar
         struct Key : IEquatable<Key>
         {
             public ushort SSID { get; set; }
-            public BIOS_CATEGORY Catetory { get; set; }
+            public BIOS_CATEGORY Category { get; set; }
 
-            public Key(ushort ssid, BIOS_CATEGORY catetory)
+            public Key(ushort ssid, BIOS_CATEGORY category)
             {
                 SSID = ssid;
-                Catetory = catetory;
+                Category = category;
             }
 
             public bool Equals(Key other)
             {
-                return SSID == other.SSID && Catetory == other.Catetory;
+                return SSID == other.SSID && Category == other.Category;
             }
         }
 
