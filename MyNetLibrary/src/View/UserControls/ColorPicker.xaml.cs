@@ -52,8 +52,8 @@ namespace MyNetLibrary.View.UserControls
 
                     // Dropping all but the last six characters removes the alpha pair, e.g. opaque
                     // red "#FFFF0000" becomes "FF0000".
-                    var bHexTemp = brush.Color.ToString();//"#xxRRGGBB"
-                    self.ColorHex.Text = bHexTemp.Substring(bHexTemp.Length - 6, 6);
+                    var colorText = brush.Color.ToString();//"#xxRRGGBB"
+                    self.ColorHex.Text = colorText.Substring(colorText.Length - 6, 6);
                 }
 
                 self._updating = false;
@@ -68,9 +68,9 @@ namespace MyNetLibrary.View.UserControls
 
         private void Ellipse_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
-            var client = sender as Ellipse;
+            var ellipse = sender as Ellipse;
 
-            this.Selected = client.Fill as SolidColorBrush;
+            this.Selected = ellipse.Fill as SolidColorBrush;
         }
 
         private void ColorPalette_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
@@ -100,7 +100,7 @@ namespace MyNetLibrary.View.UserControls
             var pixel = new byte[4];
             // The stride of 4 bytes covers the single pixel. The bytes are read as blue, green,
             // red, as in Bgr32/Bgra32, and alpha is ignored, so the brush is always opaque.
-            cropped.CopyPixels((Array)pixel, 4, 0);
+            cropped.CopyPixels(pixel, 4, 0);
 
             this.Selected = new SolidColorBrush(Color.FromRgb(pixel[2], pixel[1], pixel[0]));
         }
@@ -121,18 +121,18 @@ namespace MyNetLibrary.View.UserControls
 
         private void ColorHex_TextChanged(object sender, TextChangedEventArgs e)
         {
-            uint temp = 0;
+            uint rgb = 0;
             // Skipped while OnSelectedChanged writes the box.
             if (!this._updating &&
-                uint.TryParse(this.ColorHex.Text, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out temp))
+                uint.TryParse(this.ColorHex.Text, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out rgb))
             {
                 // Splits a 24-bit value from low byte to high, e.g. "FF8000" gives r = 255, g =
                 // 128, b = 0.
-                byte b = (byte)(temp % 256);
-                temp >>= 8;
-                byte g = (byte)(temp % 256);
-                temp >>= 8;
-                byte r = (byte)(temp % 256);
+                byte b = (byte)(rgb % 256);
+                rgb >>= 8;
+                byte g = (byte)(rgb % 256);
+                rgb >>= 8;
+                byte r = (byte)(rgb % 256);
 
                 // _updating keeps the half-updated boxes from rebuilding Selected and keeps
                 // OnSelectedChanged from rewriting the hex box while it is typed in.
