@@ -64,10 +64,10 @@ namespace MyNetLibrary.View.CustomControl
                     // later pick it up in GetContainerForItemOverride.
                     foreach (object item in keyboardZoneComboBox.ItemContainerGenerator.Items)
                     {
-                        KeyboardZoneComboBoxItem mListItem = keyboardZoneComboBox.ItemContainerGenerator.ContainerFromItem(item) as KeyboardZoneComboBoxItem;
-                        if (mListItem != null)
+                        KeyboardZoneComboBoxItem keyboardZoneComboBoxItem = keyboardZoneComboBox.ItemContainerGenerator.ContainerFromItem(item) as KeyboardZoneComboBoxItem;
+                        if (keyboardZoneComboBoxItem != null)
                         {
-                            mListItem.DisplayMemberPath = displayMemberPath;
+                            keyboardZoneComboBoxItem.DisplayMemberPath = displayMemberPath;
                         }
                     }
                 }
@@ -182,9 +182,7 @@ namespace MyNetLibrary.View.CustomControl
         {
             // New containers take the current ItemDisplayMemberPath, covering containers created
             // after that property changed.
-            KeyboardZoneComboBoxItem comboBoxItem = new KeyboardZoneComboBoxItem() { DisplayMemberPath = ItemDisplayMemberPath };
-
-            return comboBoxItem;
+            return new KeyboardZoneComboBoxItem() { DisplayMemberPath = ItemDisplayMemberPath };
         }
 
         /// <summary>
@@ -272,8 +270,7 @@ namespace MyNetLibrary.View.CustomControl
         {
             // A new array is built each time, so the property sees a new reference and raises its
             // change. The order follows the HashSet, not the item list.
-            object[] arrayCheckedSet = checkedSet.ToArray();
-            this.CheckedItems = arrayCheckedSet;
+            this.CheckedItems = checkedSet.ToArray();
         }
 
         /// <summary>
